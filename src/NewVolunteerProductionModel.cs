@@ -11,6 +11,8 @@ namespace BanditMercVolunteers
 {
     partial class NewVolunteerProductionModel : VolunteerProductionModel
     {
+        private bool debug;
+
         public override CharacterObject GetBasicVolunteer(Hero sellerHero)
         {
             float percentage = MBRandom.RandomFloat;
