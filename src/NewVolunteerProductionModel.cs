@@ -17,11 +17,7 @@ namespace BanditMercVolunteers
         {
             float percentage = MBRandom.RandomFloat;
 
-            Settlement settlementHero = sellerHero.CurrentSettlement;
-
             CultureObject cultureHero = sellerHero.Culture;
-
-            float heroPower = sellerHero.Power;
 
             try
             {
@@ -52,13 +48,9 @@ namespace BanditMercVolunteers
         }
         public CharacterObject GetRuralVolunteer(Hero sellerHero)
         {
-            float percentage = MBRandom.RandomFloat;
-
             Settlement settlementHero = sellerHero.CurrentSettlement;
 
             CultureObject cultureHero = sellerHero.Culture;
-
-            float heroPower = sellerHero.Power;
 
             if (sellerHero.IsRuralNotable && settlementHero.IsVillage && settlementHero.Village.Bound.IsCastle)
             {
