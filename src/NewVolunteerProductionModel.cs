@@ -114,16 +114,16 @@ namespace BanditMercVolunteers
         {
             // Calculate fief percentage
             float basePercent = 0.7f;
-            int fiefList = 0;
-            foreach (Town current in hero.CurrentSettlement.MapFaction.Fiefs)
+            int fiefCount = 0;
+            foreach (Town fief in hero.CurrentSettlement.MapFaction.Fiefs)
             {
-                fiefList += (current.IsTown ? ((current.Settlement.Prosperity < 3000.0 ? 1 : (current.Settlement.Prosperity < 6000.0 ? 2 : 3)) + current.Villages.Count()) : current.Villages.Count());
+                fiefCount += (fief.IsTown ? ((fief.Settlement.Prosperity < 3000.0 ? 1 : (fief.Settlement.Prosperity < 6000.0 ? 2 : 3)) + fief.Villages.Count()) : fief.Villages.Count());
             }
-            float factionMembersPercentage = fiefList < 46 ? (fiefList / 46.0f * (fiefList / 46.0f)) : 1;
+            float factionMembersPercentage = fiefCount < 46 ? (fiefCount / 46.0f * (fiefCount / 46.0f)) : 1;
             basePercent += (!(hero.CurrentSettlement != null && factionMembersPercentage < 1) ? 0.0f : ((1 - factionMembersPercentage) * 0.20f));
 
-            float num = 0.75f * MathF.Clamp(MathF.Pow(basePercent, (index + 1)), 0f, 1f);
-            ExplainedNumber explainedNumber = new ExplainedNumber(num, false, null);
+            float probability = 0.75f * MathF.Clamp(MathF.Pow(basePercent, (index + 1)), 0f, 1f);
+            ExplainedNumber explainedNumber = new ExplainedNumber(probability, false, null);
             if (hero.Clan?.Kingdom != null && hero.Clan.Kingdom.ActivePolicies.Contains(DefaultPolicies.Cantons))
             {
                 explainedNumber.AddFactor(0.2f, null);
